@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
 using Microsoft.Maps.MapControl.WPF;
-using Microsoft.Maps.MapControl.WPF.Core;
 
 namespace ValneMex
 {
