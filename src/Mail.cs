@@ -1,7 +1,5 @@
 using System.IO.IsolatedStorage;
 using Microsoft.Win32;
-using Xceed.Wpf.Toolkit.PropertyGrid;
-using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 using DotSpatial.Projections;
 using MahApps.Metro.Controls;
 using Microsoft.Maps.MapControl.WPF;

@@ -16,7 +16,6 @@ using Microsoft.Maps.MapControl.WPF;
 using RestSharp;
 using RestSharp.Deserializers;
 using Xceed.Wpf.Toolkit;
-using Xceed.Wpf.Toolkit.Zoombox;
 using System.IO;
 
 namespace ValneMex

@@ -34,7 +34,6 @@ using System.Security.Cryptography.X509Certificates;
 using Microsoft.Win32.SafeHandles;
 using ValneMex.Properties;
 using Xceed.Wpf.Toolkit;
-using Xceed.Wpf.Toolkit.Primitives;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Timers;
