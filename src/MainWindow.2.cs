@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using DBase;
 using Itenso.TimePeriod;
-using DBase.Properties;
 using MahApps.Metro.Controls;
 using System.Linq;
 

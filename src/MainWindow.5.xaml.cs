@@ -330,7 +330,14 @@ namespace ValneMex
             }
         }
 
-        public async Task<ProgressDialogController> ShowProgressMessage(string title, string message, MessageDialogStyle dialogStyle)
+        public async Task<MessageDialogResult> ShowMessage(string title, string message, MessageDialogStyle dialogStyle = MessageDialogStyle.Affirmative)
+        {
+            MetroWindow window = this;
+            window.MetroDialogOptions.ColorScheme = MetroDialogColorScheme.Theme;
+            return await DialogManager.ShowMessageAsync(window, title, message, dialogStyle, window.MetroDialogOptions);
+        }
+
+        public async Task<ProgressDialogController> ShowProgressMessage(string title, string message, MessageDialogStyle dialogStyle = MessageDialogStyle.Affirmative)
         {
             MetroWindow window = this;
             // This sets the shared MetroDialogOptions on the window, so the colour scheme also
@@ -339,11 +346,150 @@ namespace ValneMex
             return await window.ShowProgressAsync(title, message, false, window.MetroDialogOptions);
         }
 
-        public async Task<ProgressDialogController> ShowProgressMessageAlt(string title, string message, MessageDialogStyle dialogStyle)
+        public async Task<ProgressDialogController> ShowProgressMessageAlt(string title, string message, MessageDialogStyle dialogStyle = MessageDialogStyle.Affirmative)
         {
             MetroWindow window = this;
             window.MetroDialogOptions.ColorScheme = MetroDialogColorScheme.Accented;
             return await window.ShowProgressAsync(title, message, false, window.MetroDialogOptions);
+        }
+
+        /// <summary>
+        /// The selected cell of the search grid, stored row by row as in RadarOpslaan, or null
+        /// when no search has filled it.
+        /// </summary>
+        private RadarVak SelectieVak()
+        {
+            int Raster = 0;
+            int.TryParse(ViewModel.RadarInstellingen.Raster, out Raster);
+            int Index = ViewModel.RadarInstellingen.SelectieY * Raster + ViewModel.RadarInstellingen.SelectieX;
+            if (Index < 0 || Index >= ViewModel.RadarInstellingen.RadarVakken.Count || ViewModel.RadarInstellingen.RadarVakken[Index].Neerslagen == null)
+            {
+                return null;
+            }
+            return ViewModel.RadarInstellingen.RadarVakken[Index];
+        }
+
+        /// <summary>
+        /// A cell's series in the list order of RadarKleurConverter, indexed by ZoekFilter.
+        /// </summary>
+        private static List<double>[] Reeksen(RadarVak Vak)
+        {
+            return new List<double>[] { Vak.Neerslagen, Vak.N10, Vak.N60, Vak.N180, Vak.N360, Vak.N720, Vak.N1440 };
+        }
+
+        /// <summary>
+        /// Outlines the selected cell of the search grid on the map and draws its series for the
+        /// current filter on the radar time course, with the period's total in mm.
+        /// </summary>
+        private void SelectieVakTekenen()
+        {
+            RadarVak Vak = SelectieVak();
+            if (Vak == null)
+            {
+                return;
+            }
+
+            // The cell centre is in radar projection units, as in RadarZoekenTekenen.
+            ProjectionInfo Van = ProjectionInfo.FromProj4String("+proj=stere +lat_0=90 +lon_0=0.0 +lat_ts=60.0 +a=6378.137 +b=6356.752 +x_0=0 +y_0=0");
+            LocationCollection Hoeken = new LocationCollection();
+            foreach (double[] Hoek in new[] { new[] { -0.5, -0.5 }, new[] { 0.5, -0.5 }, new[] { 0.5, 0.5 }, new[] { -0.5, 0.5 }, new[] { -0.5, -0.5 } })
+            {
+                double[] Punt = new double[] { Vak.Lengtegraad + Hoek[0], Vak.Breedtegraad + Hoek[1] };
+                Reproject.ReprojectPoints(Punt, new double[1], Van, KnownCoordinateSystems.Geographic.World.WGS1984, 0, 1);
+                Hoeken.Add(new Location { Longitude = Punt[0], Latitude = Punt[1] });
+            }
+            RadarZoekLaag.Children.Add(new MapPolyline { Locations = Hoeken, Stroke = Brushes.Red, StrokeThickness = 2 });
+
+            RadarNeerslagLabel.Content = (Vak.Neerslagen.Sum() / 10000).ToString("F") + " mm";
+            VerloopTekenen(RadarVerloopCanvas, Reeksen(Vak)[ViewModel.RadarInstellingen.ZoekFilter], Stap => new object[] { ViewModel.RadarInstellingen.ZoekFilter, Stap, ViewModel.RadarInstellingen.Legenda }.Concat(Reeksen(Vak)).ToArray());
+        }
+
+        /// <summary>
+        /// Draws the gauge values, one per 5-minute radar step, on the gauge time course as
+        /// intensities coloured with the time-course legend, with the period's total in mm.
+        /// </summary>
+        private void RegenmeterTekenen()
+        {
+            List<double> Reeks = ViewModel.RadarInstellingen.RegenmeterWaarden.Select(Parameter => Parameter.Neerslag).ToList();
+            RegenmeterNeerslagLabel.Content = (Reeks.Sum() / 10000).ToString("F") + " mm";
+            VerloopTekenen(RegenmeterVerloopCanvas, Reeks, Stap => new object[] { 0, Stap, ViewModel.RadarInstellingen.TijdverloopLegenda, Reeks });
+        }
+
+        /// <summary>
+        /// One bar per step across the canvas; the largest value fills its height. Colour and
+        /// tooltip come from the radar converters, given the converter values of each step.
+        /// </summary>
+        private void VerloopTekenen(Canvas ActieveCanvas, List<double> Reeks, Func<int, object[]> Waarden)
+        {
+            ActieveCanvas.Children.Clear();
+            double Breedte = double.IsNaN(ActieveCanvas.Width) ? ActieveCanvas.ActualWidth : ActieveCanvas.Width;
+            double Maximum = Reeks.Count > 0 ? Reeks.Max() : 0;
+            for (int Stap = 0; Stap < Reeks.Count && Maximum > 0; Stap++)
+            {
+                if (Reeks[Stap] > 0)
+                {
+                    object[] StapWaarden = Waarden(Stap);
+                    Rectangle Balk = new Rectangle
+                    {
+                        Width = Breedte / Reeks.Count,
+                        Height = Reeks[Stap] / Maximum * ActieveCanvas.ActualHeight,
+                        Fill = (Brush)new RadarKleurConverter().Convert(StapWaarden, typeof(Brush), null, CultureInfo.InvariantCulture),
+                        ToolTip = ViewModel.RadarInstellingen.DatumBegin.AddMinutes(5 * Stap).ToString("yyyyMMdd HH:mm") + " " + new RadarToolTipConverter().Convert(StapWaarden.Where((Waarde, Index) => Index != 2).ToArray(), typeof(string), null, CultureInfo.InvariantCulture)
+                    };
+                    Canvas.SetLeft(Balk, Stap * Balk.Width);
+                    Canvas.SetBottom(Balk, 0);
+                    ActieveCanvas.Children.Add(Balk);
+                }
+            }
+            TijdMaskerTekenen(ActieveCanvas);
+        }
+
+        /// <summary>
+        /// Undoes the lock that RadarZoeken sets, so the map can be moved and a new search set up.
+        /// </summary>
+        private void RadarOntgrendelen(object sender, EventArgs e)
+        {
+            ViewModel.RadarInstellingen.Slot = false;
+        }
+
+        private void RadarKey(object sender, KeyEventArgs e)
+        {
+            if (ViewModel.RadarInstellingen.Slot)
+            {
+                e.Handled = true;
+            }
+        }
+
+        /// <summary>
+        /// When the program was started with arguments, the search starts once the search map is
+        /// loaded, so that RadarVakkenLadenCompleet can act on them.
+        /// </summary>
+        private void ArgumentTest(object sender, RoutedEventArgs e)
+        {
+            if (ArgumentStart)
+            {
+                RadarZoeken(this, new EventArgs());
+            }
+        }
+
+        /// <summary>
+        /// The radar and gauge time courses share one time axis, so both scroll together.
+        /// </summary>
+        private void CanvasScroll(object sender, ScrollChangedEventArgs e)
+        {
+            RadarScrollViewer.ScrollToHorizontalOffset(e.HorizontalOffset);
+            RegenmeterScrollViewer.ScrollToHorizontalOffset(e.HorizontalOffset);
+        }
+
+        /// <summary>
+        /// The date pickers are bound to the settings, so only the change is logged.
+        /// </summary>
+        private void DatumWijzigen(object sender, SelectionChangedEventArgs e)
+        {
+            using (StreamWriter sw = File.AppendText(LogPad))
+            {
+                sw.WriteLine("datum gewijzigd: " + string.Join(", ", e.AddedItems.Cast<object>()));
+            }
         }
 
         private void RadarZoekKaart_ViewChangeEnd(object sender, MapEventArgs e)

@@ -25,6 +25,37 @@ namespace ValneMex
     /// </summary>
     public partial class MainWindow : MetroWindow
     {
+        /// <summary>
+        /// As ImporteerBuiCompleet: on success the coverage window is shown for the imported gauge
+        /// and its values are drawn.
+        /// </summary>
+        private async void ImporteerRegenmeterCompleet(object sender, RunWorkerCompletedEventArgs e)
+        {
+            await VoortgangsDialoog.CloseAsync();
+            if (e.Error != null)
+            {
+                ExcelVrijgeven();
+                await ShowMessage("IMPORTEREN", "Er is een fout opgetreden bij het importeren.");
+            }
+            else
+            {
+                if (BedekkingFactorWindow != null)
+                {
+                    BedekkingFactorWindow.Close();
+                    BedekkingFactorWindow = null;
+                }
+                BedekkingFactorWindow = new BedekkingFactor
+                {
+                    Owner = this,
+                    DataContext = DataContext,
+                    Topmost = false
+                };
+                BedekkingFactorWindow.Show();
+                RegenmeterTekenen();
+                await ShowMessage("IMPORTEREN", "Regenmeter geimporteerd vanuit Excel.");
+            }
+        }
+
         private async void RegenmeterImporteren(object sender, RoutedEventArgs e)
         {
             var RegenmeterBestand = new OpenFileDialog

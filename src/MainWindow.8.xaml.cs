@@ -56,6 +56,17 @@ namespace ValneMex
             }
         }
 
+        /// <summary>
+        /// F12 makes a screenshot of the window.
+        /// </summary>
+        private void WindowHotkey(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key == System.Windows.Input.Key.F12)
+            {
+                this.ScreenshotMaken(sender, e);
+            }
+        }
+
         private void ScreenshotMaken(object sender, System.Windows.RoutedEventArgs e)
         {
             // The continuation runs off the UI thread, so rendering is sent back through the
@@ -357,16 +368,59 @@ namespace ValneMex
             }
         }
 
+        /// <summary>
+        /// Removes the marked items of the shown archive list (radar events or showers) with
+        /// their .valnemex files, then redraws the list and the map.
+        /// </summary>
         private void BuiVerwijderen(object sender, System.Windows.RoutedEventArgs e)
         {
+            if (this.ArchiefControl.SelectedItem == this.Gebeurtenissen)
+            {
+                foreach (RadarGebeurtenis RadarGebeurtenis in this.ViewModel.RadarGebeurtenissen.Where(Parameter => Parameter.Verwijderen).ToList())
+                {
+                    System.IO.File.Delete(System.IO.Path.Combine(this.ViewModel.Instellingen.ProjectenDirectory, "_radar", RadarGebeurtenis.Breedtegraad + "_" + RadarGebeurtenis.Lengtegraad + "_" + RadarGebeurtenis.DatumBegin.ToString("yyyyMMddHHmmss") + ".valnemex"));
+                    this.ViewModel.RadarGebeurtenissen.Remove(RadarGebeurtenis);
+                }
+                this.GebeurtenissenTabel.ItemsSource = new System.Collections.ObjectModel.ObservableCollection<RadarGebeurtenis>(this.ViewModel.RadarGebeurtenissen.Where(Parameter => this.RadarGebeurtenissenKaart.BoundingRectangle.Intersects(new Microsoft.Maps.MapControl.WPF.LocationRect(new System.Collections.Generic.List<Microsoft.Maps.MapControl.WPF.Location> { Parameter.Location }))));
+                this.RadarGebeurtenissenTekenen();
+            }
+            else
+            {
+                foreach (Bui Item in this.ViewModel.Buien.Where(Parameter => Parameter.Verwijderen).ToList())
+                {
+                    System.IO.File.Delete(System.IO.Path.Combine(this.ViewModel.Instellingen.ProjectenDirectory, "_buien", Item.Gemeente.Replace(":", "") + "_" + Item.Locatie.Replace(":", "") + "_" + Item.Datum.Replace("/", "").Replace(":", "").Replace(" ", "") + ".valnemex"));
+                    this.ViewModel.Buien.Remove(Item);
+                }
+                this.BuienTabel.ItemsSource = new System.Collections.ObjectModel.ObservableCollection<Bui>(this.ViewModel.Buien.Where(Parameter => this.BuienKaart.BoundingRectangle.Intersects(new Microsoft.Maps.MapControl.WPF.LocationRect(new System.Collections.Generic.List<Microsoft.Maps.MapControl.WPF.Location> { Parameter.Location }))));
+                this.BuienTekenen();
+            }
         }
 
         private void BuienSelecteren(object sender, System.Windows.RoutedEventArgs e)
         {
+            this.BuienMarkeren(true);
         }
 
         private void BuienDeselecteren(object sender, System.Windows.RoutedEventArgs e)
         {
+            this.BuienMarkeren(false);
+        }
+
+        /// <summary>
+        /// Marks or unmarks every item of the shown archive list for removal.
+        /// </summary>
+        private void BuienMarkeren(bool Verwijderen)
+        {
+            if (this.ArchiefControl.SelectedItem == this.Gebeurtenissen)
+            {
+                foreach (RadarGebeurtenis RadarGebeurtenis in this.GebeurtenissenTabel.Items)
+                { RadarGebeurtenis.Verwijderen = Verwijderen; }
+            }
+            else
+            {
+                foreach (Bui Item in this.BuienTabel.Items)
+                { Item.Verwijderen = Verwijderen; }
+            }
         }
 
         private void BuienInlezen()
@@ -510,6 +564,112 @@ namespace ValneMex
             Achtergrondtaak.DoWork += this.RegenmeterExport;
             Achtergrondtaak.RunWorkerCompleted += this.RegenmeterExportCompleet;
             Achtergrondtaak.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// The radar counterpart of RegenmeterExporteren: the selected cell's series for the
+        /// current filter, as drawn by SelectieVakTekenen, in the same sheet layout.
+        /// </summary>
+        private async void RadarExporteren(object sender, System.Windows.RoutedEventArgs e)
+        {
+            RadarVak Vak = this.SelectieVak();
+            if (Vak == null)
+            {
+                await this.ShowMessage("RADAR EXPORTEREN", "Er zijn geen radargegevens om te exporteren.");
+                return;
+            }
+            this.VoortgangsDialoog = await ShowProgressMessage("RADAR EXPORTEREN", "Bezig met het exporteren naar Excel.");
+            System.ComponentModel.BackgroundWorker Achtergrondtaak = new System.ComponentModel.BackgroundWorker();
+            Achtergrondtaak.WorkerReportsProgress = false;
+            Achtergrondtaak.DoWork += this.RadarExport;
+            Achtergrondtaak.RunWorkerCompleted += this.RadarExportCompleet;
+            Achtergrondtaak.RunWorkerAsync(Reeksen(Vak)[this.ViewModel.RadarInstellingen.ZoekFilter]);
+        }
+
+        private void RadarExport(object sender, System.ComponentModel.DoWorkEventArgs e)
+        {
+            System.Collections.Generic.List<double> Reeks = (System.Collections.Generic.List<double>)e.Argument;
+            string RadarMap = System.IO.Path.Combine(this.ViewModel.Instellingen.ProjectenDirectory, "radar");
+            string Naam = this.ViewModel.RadarInstellingen.VakX + "_" + this.ViewModel.RadarInstellingen.VakY;
+            if (!System.IO.Directory.Exists(RadarMap))
+            {
+                System.IO.Directory.CreateDirectory(RadarMap);
+            }
+            this.ExcelApplicatie = new Microsoft.Office.Interop.Excel.Application() { Visible = false, DisplayAlerts = false };
+            this.Werkboek = this.ExcelApplicatie.Workbooks.Add(Type.Missing);
+            this.Werkboek.Worksheets.Add(After: this.Werkboek.Sheets[this.Werkboek.Sheets.Count]).Name = Naam;
+            this.Werkboek.Worksheets[1].Delete();
+            this.Sheet = this.Werkboek.Worksheets[1];
+
+            this.Sheet.Cells[1, 1] = "LocatieNaam";
+            this.Sheet.Cells[1, 2] = "X-Long";
+            this.Sheet.Cells[1, 3] = "Y-Lat";
+            this.Sheet.Cells[1, 4] = "ModuleNaam";
+            this.Sheet.Cells[1, 5] = "ModuleType";
+            this.Sheet.Cells[2, 1] = Naam;
+            this.Sheet.Cells[2, 2] = this.ViewModel.RadarInstellingen.Lengtegraad;
+            this.Sheet.Cells[2, 3] = this.ViewModel.RadarInstellingen.Breedtegraad;
+            this.Sheet.Cells[2, 4] = "Radar";
+            this.Sheet.Cells[2, 5] = "Radar";
+            this.Sheet.Cells[3, 1] = "Tijd relatief";
+            this.Sheet.Cells[3, 2] = "Tijdzone : Europe/Amsterdam";
+            this.Sheet.Cells[3, 3] = "Neerslag (mm/dt)";
+            TimeZoneInfo Tzi = System.TimeZoneInfo.FindSystemTimeZoneById("W. Europe Standard Time");
+            for (int Stap = 0; Stap < Reeks.Count; Stap++)
+            {
+                // Step k starts 5k minutes after DatumBegin, as in the radar files.
+                this.Sheet.Cells[4 + Stap, 2] = System.TimeZoneInfo.ConvertTimeFromUtc(this.ViewModel.RadarInstellingen.DatumBegin.AddMinutes(5 * Stap), Tzi).ToString("yyyy/MM/dd HH:mm:ss");
+                this.Sheet.Cells[4 + Stap, 3] = (Reeks[Stap] / 10000).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            }
+            this.Sheet = null;
+            this.Werkboek.SaveAs(System.IO.Path.Combine(RadarMap, Naam + " " + this.ViewModel.RadarInstellingen.DatumBegin.ToString("yyyyMMdd") + "-" + this.ViewModel.RadarInstellingen.DatumEind.ToString("yyyyMMdd") + ".xlsx"));
+            this.ExcelVrijgeven();
+        }
+
+        private async void RadarExportCompleet(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
+        {
+            await this.VoortgangsDialoog.CloseAsync();
+            if (e.Error != null)
+            {
+                this.ExcelVrijgeven();
+                await this.ShowMessage("RADAR EXPORTEREN", "Er is een fout opgetreden bij het exporteren.");
+            }
+            else
+            {
+                await this.ShowMessage("RADAR EXPORTEREN", "Radar data geëxporteerd naar Excel.");
+                System.Diagnostics.Process.Start(System.IO.Path.Combine(this.ViewModel.Instellingen.ProjectenDirectory, "radar"));
+            }
+        }
+
+        /// <summary>
+        /// Closes the workbook and Excel, each in its own try, as the completion handlers do after
+        /// an error.
+        /// </summary>
+        private void ExcelVrijgeven()
+        {
+            this.Sheet = null;
+            try
+            {
+                this.Werkboek.Close();
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.Werkboek);
+                this.Werkboek = null;
+            }
+            catch (Exception)
+            {
+            }
+            try
+            {
+                this.ExcelApplicatie.Quit();
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.ExcelApplicatie);
+                this.ExcelApplicatie = null;
+            }
+            catch (Exception)
+            {
+            }
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         private void RegenmeterExport(object sender, EventArgs e)

@@ -640,6 +640,133 @@ namespace ValneMex
             backgroundWorker.RunWorkerAsync();
         }
 
+        /// <summary>
+        /// Asks Netatmo's public data for the rain gauges inside the Netatmo map and, per gauge,
+        /// its 5-minute rain for the Duur hours up to Datum. Failures go into NetatmoError.
+        /// </summary>
+        private void NetatmoZoeken(object sender, DoWorkEventArgs e)
+        {
+            try
+            {
+                LocationRect Gebied = Dispatcher.Invoke(() => NetatmoKaart.BoundingRectangle);
+                Location Midden = Dispatcher.Invoke(() => NetatmoKaart.Center);
+                TimeZoneInfo Lokaal = TimeZoneInfo.FindSystemTimeZoneById("W. Europe Standard Time");
+                long Einde = ToUnixTime(TimeZoneInfo.ConvertTimeToUtc(ViewModel.NetatmoInstellingen.Datum, Lokaal));
+                long Begin = Einde - (long)(ViewModel.NetatmoInstellingen.Duur * 3600);
+
+                var client = new RestClient("https://api.netatmo.com/api/getpublicdata");
+                var request = new RestRequest(Method.GET);
+                request.AddHeader("Authorization", "Bearer " + ViewModel.NetatmoAuth.access_token);
+                request.AddParameter("lat_ne", Gebied.North.ToString(CultureInfo.InvariantCulture));
+                request.AddParameter("lon_ne", Gebied.East.ToString(CultureInfo.InvariantCulture));
+                request.AddParameter("lat_sw", Gebied.South.ToString(CultureInfo.InvariantCulture));
+                request.AddParameter("lon_sw", Gebied.West.ToString(CultureInfo.InvariantCulture));
+                request.AddParameter("required_data", "rain");
+                JArray Stations = (JArray)JObject.Parse(client.Execute(request).Content)["body"];
+
+                int Nummer = 0;
+                foreach (JToken Station in Stations)
+                {
+                    VoortgangsDialoog.SetProgress((double)Nummer / Stations.Count);
+                    // Of the station's modules, the rain gauge is the one that reports rain.
+                    JProperty Module = ((JObject)Station["measures"]).Properties().FirstOrDefault(Parameter => Parameter.Value["rain_timeutc"] != null);
+                    if (Module == null)
+                    {
+                        continue;
+                    }
+                    var metingen = new RestRequest(Method.GET);
+                    metingen.AddHeader("Authorization", "Bearer " + ViewModel.NetatmoAuth.access_token);
+                    metingen.AddParameter("device_id", (string)Station["_id"]);
+                    metingen.AddParameter("module_id", Module.Name);
+                    metingen.AddParameter("scale", "5min");
+                    metingen.AddParameter("type", "rain");
+                    metingen.AddParameter("date_begin", Begin);
+                    metingen.AddParameter("date_end", Einde);
+                    metingen.AddParameter("optimize", "false");
+                    JObject Waarden = JObject.Parse(new RestClient("https://api.netatmo.com/api/getmeasure").Execute(metingen).Content)["body"] as JObject;
+                    if (Waarden == null || !Waarden.HasValues)
+                    {
+                        continue;
+                    }
+                    List<long> Tijden = Waarden.Properties().Select(Parameter => long.Parse(Parameter.Name)).OrderBy(Parameter => Parameter).ToList();
+                    ObservableCollection<RegenmeterWaarde> BronWaarden = new ObservableCollection<RegenmeterWaarde>(Tijden.Select(Tijd => new RegenmeterWaarde
+                    {
+                        Datum = TimeZoneInfo.ConvertTimeFromUtc(FromUnixTime(Tijd), Lokaal),
+                        Neerslag = (double)Waarden[Tijd.ToString()][0]
+                    }));
+                    // Each value covers the time up to the next one; the last one gets five
+                    // minutes, as the other importers do.
+                    for (int n = 0; n < BronWaarden.Count; n++)
+                    {
+                        BronWaarden[n].DatumRange = new Itenso.TimePeriod.TimeRange(BronWaarden[n].Datum, n + 1 < BronWaarden.Count ? BronWaarden[n + 1].Datum : BronWaarden[n].Datum.AddMinutes(5), false);
+                    }
+                    List<double> Reeks = BronWaarden.Select(Parameter => Parameter.Neerslag).ToList();
+                    // The largest sum over a window of that many 5-minute values.
+                    Func<int, double> Maximum = Aantal => Enumerable.Range(0, Math.Max(1, Reeks.Count - Aantal + 1)).Max(Start => Reeks.Skip(Start).Take(Aantal).Sum());
+                    JArray Plaats = (JArray)Station["place"]["location"];
+                    double Breedte = (double)Plaats[1];
+                    double Lengte = (double)Plaats[0];
+                    NetatmoStation NetatmoStation = new NetatmoStation
+                    {
+                        Nummer = Nummer,
+                        ID = (string)Station["_id"],
+                        Module = Module.Name,
+                        Breedtegraad = Breedte.ToString(CultureInfo.InvariantCulture),
+                        Lengtegraad = Lengte.ToString(CultureInfo.InvariantCulture),
+                        BeginDatum = (int)Tijden.First(),
+                        EindDatum = (int)Tijden.Last(),
+                        Tijdstap = 300,
+                        BronWaarden = BronWaarden,
+                        Neerslag = Reeks.Sum(),
+                        M5 = Maximum(1),
+                        M15 = Maximum(3),
+                        M30 = Maximum(6),
+                        M60 = Maximum(12),
+                        M120 = Maximum(24),
+                        M180 = Maximum(36),
+                        // Distance in km to the map centre, on a sphere.
+                        Afstand = 6371 * 2 * Math.Asin(Math.Sqrt(Math.Pow(Math.Sin((Breedte - Midden.Latitude) * Math.PI / 360), 2) + Math.Cos(Breedte * Math.PI / 180) * Math.Cos(Midden.Latitude * Math.PI / 180) * Math.Pow(Math.Sin((Lengte - Midden.Longitude) * Math.PI / 360), 2)))
+                    };
+                    Dispatcher.Invoke(() => ViewModel.NetatmoStations.Add(NetatmoStation));
+                    Nummer++;
+                }
+            }
+            catch (Exception)
+            {
+                if (string.IsNullOrEmpty(NetatmoError))
+                {
+                    NetatmoError = "Netatmo stations zoeken mislukt.";
+                }
+            }
+        }
+
+        /// <summary>
+        /// Draws the stations found on the Netatmo map, coloured by their total with the
+        /// cumulative legend, after any error has been shown.
+        /// </summary>
+        private async void NetatmoZoekenCompleet(object sender, RunWorkerCompletedEventArgs e)
+        {
+            await VoortgangsDialoog.CloseAsync();
+            if (!string.IsNullOrEmpty(NetatmoError))
+            {
+                await ShowMessage("NETATMO STATIONS ZOEKEN", NetatmoError);
+            }
+            foreach (Ellipse Punt in NetatmoLaag.Children.OfType<Ellipse>().ToList())
+            {
+                NetatmoLaag.Children.Remove(Punt);
+            }
+            foreach (NetatmoStation Station in ViewModel.NetatmoStations)
+            {
+                Ellipse Punt = new Ellipse { Height = 12.5, Width = 12.5, ToolTip = Station.ID + ": " + Station.Neerslag.ToString("F") + " mm" };
+                MultiBinding Kleur = new MultiBinding { Converter = new HistogramKleurConverter(), Mode = BindingMode.OneWay };
+                Kleur.Bindings.Add(new Binding("RadarInstellingen.CumulatiefLegenda"));
+                Kleur.Bindings.Add(new Binding { Source = Station.Neerslag });
+                Punt.SetBinding(Shape.FillProperty, Kleur);
+                Panel.SetZIndex(Punt, 1);
+                NetatmoLaag.AddChild(Punt, Station.Location);
+            }
+        }
+
         #endregion
     }
 }

@@ -565,5 +565,146 @@ namespace ValneMex
                 sw.WriteLine("legendas ingelezen");
             }
         }
+
+        /// <summary>
+        /// The category of a legend button on the Legenda page: overzicht, tijdverloop or cumulatief.
+        /// </summary>
+        private string LegendaCategorie(object sender)
+        {
+            if (sender == OverzichtLegendaNieuw || sender == OverzichtLegendaWijzigen || sender == OverzichtLegendaVerwijderen)
+            {
+                return "overzicht";
+            }
+            if (sender == TijdverloopLegendaNieuw || sender == TijdverloopLegendaWijzigen || sender == TijdverloopLegendaVerwijderen)
+            {
+                return "tijdverloop";
+            }
+            return "cumulatief";
+        }
+
+        private ObservableCollection<Legenda> Legendas(string Categorie)
+        {
+            return Categorie == "overzicht" ? this.ViewModel.OverzichtLegendas : Categorie == "tijdverloop" ? this.ViewModel.TijdverloopLegendas : this.ViewModel.CumulatiefLegendas;
+        }
+
+        private Legenda HuidigeLegenda(string Categorie)
+        {
+            return Categorie == "overzicht" ? this.ViewModel.RadarInstellingen.OverzichtLegenda : Categorie == "tijdverloop" ? this.ViewModel.RadarInstellingen.TijdverloopLegenda : this.ViewModel.RadarInstellingen.CumulatiefLegenda;
+        }
+
+        /// <summary>
+        /// Makes a legend the current one of its category. The legend in use on the radar follows,
+        /// by the same rule as FilterAanpassen.
+        /// </summary>
+        private void HuidigeLegendaZetten(string Categorie, Legenda Legenda)
+        {
+            if (Categorie == "overzicht")
+            {
+                this.ViewModel.RadarInstellingen.OverzichtLegenda = Legenda;
+            }
+            else if (Categorie == "tijdverloop")
+            {
+                this.ViewModel.RadarInstellingen.TijdverloopLegenda = Legenda;
+            }
+            else
+            {
+                this.ViewModel.RadarInstellingen.CumulatiefLegenda = Legenda;
+            }
+            this.ViewModel.RadarInstellingen.Legenda = this.ViewModel.RadarInstellingen.ZoekFilter > 2 ? this.ViewModel.RadarInstellingen.CumulatiefLegenda : this.ViewModel.RadarInstellingen.TijdverloopLegenda;
+        }
+
+        /// <summary>
+        /// Writes a legend to the projects directory in the format LegendasInlezen reads.
+        /// </summary>
+        private void LegendaSchrijven(string Categorie, Legenda Legenda)
+        {
+            string Map = Path.Combine(this.ViewModel.Instellingen.ProjectenDirectory, "legendas", Categorie);
+            Directory.CreateDirectory(Map);
+            File.WriteAllLines(Path.Combine(Map, Legenda.Naam + ".txt"), Legenda.Kleuren.Select(Parameter => Parameter.Grenswaarde + ";" + Parameter.Kleur.ToString()));
+            using (StreamWriter sw = File.AppendText(LogPad))
+            {
+                sw.WriteLine("legenda opgeslagen: " + Categorie + "/" + Legenda.Naam);
+            }
+        }
+
+        private void OverzichtLegendaSelecteren(object sender, SelectionChangedEventArgs e)
+        {
+            if ((sender as System.Windows.Controls.Primitives.Selector).SelectedItem is Legenda Legenda)
+            {
+                this.ViewModel.RadarInstellingen.OverzichtLegenda = Legenda;
+            }
+        }
+
+        /// <summary>
+        /// A threshold or colour of the overview legend was edited: the map recolours, and the
+        /// legend is written when the Legenda page is left.
+        /// </summary>
+        private void OverzichtLegendaAanpassen(object sender, RoutedEventArgs e)
+        {
+            OverzichtLegendaGewijzigd = true;
+            this.ViewModel.RadarInstellingen.Update("OverzichtLegenda");
+        }
+
+        private void LegendasWijzigen(object sender, RoutedEventArgs e)
+        {
+            if (OverzichtLegendaGewijzigd)
+            {
+                LegendaSchrijven("overzicht", this.ViewModel.RadarInstellingen.OverzichtLegenda);
+            }
+            if (TijdverloopLegendaGewijzigd)
+            {
+                LegendaSchrijven("tijdverloop", this.ViewModel.RadarInstellingen.TijdverloopLegenda);
+            }
+            if (CumulatiefLegendaGewijzigd)
+            {
+                LegendaSchrijven("cumulatief", this.ViewModel.RadarInstellingen.CumulatiefLegenda);
+            }
+            OverzichtLegendaGewijzigd = false;
+            TijdverloopLegendaGewijzigd = false;
+            CumulatiefLegendaGewijzigd = false;
+        }
+
+        /// <summary>
+        /// Adds a copy of the current legend of the button's category under a name that is asked for.
+        /// </summary>
+        private async void LegendaToevoegen(object sender, RoutedEventArgs e)
+        {
+            string Categorie = LegendaCategorie(sender);
+            string Naam = await DialogManager.ShowInputAsync(this, "LEGENDA TOEVOEGEN", "Geef een naam op voor de nieuwe legenda.");
+            if (!string.IsNullOrWhiteSpace(Naam))
+            {
+                Legenda Legenda = new Legenda { Naam = Naam, Default = false };
+                foreach (RadarKleur Kleur in HuidigeLegenda(Categorie).Kleuren)
+                {
+                    Legenda.Kleuren.Add(new RadarKleur { Grenswaarde = Kleur.Grenswaarde, Kleur = Kleur.Kleur });
+                }
+                LegendaSchrijven(Categorie, Legenda);
+                Legendas(Categorie).Add(Legenda);
+                HuidigeLegendaZetten(Categorie, Legenda);
+            }
+        }
+
+        private void LegendaWijzigen(object sender, RoutedEventArgs e)
+        {
+            string Categorie = LegendaCategorie(sender);
+            LegendaSchrijven(Categorie, HuidigeLegenda(Categorie));
+        }
+
+        /// <summary>
+        /// Deletes the current legend of the button's category; a legend shipped with the program stays.
+        /// </summary>
+        private async void LegendaVerwijderen(object sender, RoutedEventArgs e)
+        {
+            string Categorie = LegendaCategorie(sender);
+            Legenda Legenda = HuidigeLegenda(Categorie);
+            if (Legenda.Default)
+            {
+                await ShowMessage("LEGENDA VERWIJDEREN", "Een standaardlegenda kan niet worden verwijderd.");
+                return;
+            }
+            File.Delete(Path.Combine(this.ViewModel.Instellingen.ProjectenDirectory, "legendas", Categorie, Legenda.Naam + ".txt"));
+            Legendas(Categorie).Remove(Legenda);
+            HuidigeLegendaZetten(Categorie, Legendas(Categorie)[0]);
+        }
     }
 }
