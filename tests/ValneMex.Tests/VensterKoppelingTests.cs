@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Xunit;
 
 namespace ValneMex.Tests
@@ -63,6 +64,21 @@ namespace ValneMex.Tests
                 Assert.True(Verwacht.ContainsKey(Id), "id " + Id + " is not in the compiled code");
                 Assert.Equal("id " + Id + ": " + Verwacht[Id], "id " + Id + ": " + Werkelijk[Id]);
             }
+        }
+
+        /// <summary>
+        /// The radar window's filter tabs select the series by index (Neerslagen, N10, N60, N180,
+        /// N360, N720, N1440): a missing tab leaves a mode unreachable, an extra one indexes past
+        /// the converters' values.
+        /// </summary>
+        [Fact]
+        public void RadarVensterHeeftEenTabPerModus()
+        {
+            XNamespace Wpf = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
+            var Tabs = XDocument.Load(Path.Combine(GedeeldeDataTests.Bron, "Radar.xaml")).Descendants(Wpf + "TabControl")
+                .Single(Parameter => (string)Parameter.Attribute("SelectionChanged") == "FilterAanpassen");
+            Assert.Equal(7, Tabs.Elements(Wpf + "TabItem").Count());
+            Assert.Contains("Binding Filter", (string)Tabs.Attribute("SelectedIndex"));
         }
     }
 }
