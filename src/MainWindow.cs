@@ -637,11 +637,12 @@ namespace ValneMex
 
         /// <summary>
         /// A threshold or colour of the overview legend was edited: the map recolours, and the
-        /// legend is written when the Legenda page is left.
+        /// legend is written when the Legenda page is left. The first values the bindings give
+        /// the editors, before the page is shown, are no edit.
         /// </summary>
         private void OverzichtLegendaAanpassen(object sender, RoutedEventArgs e)
         {
-            OverzichtLegendaGewijzigd = true;
+            OverzichtLegendaGewijzigd = OverzichtLegendaGewijzigd || (sender as FrameworkElement).IsLoaded;
             this.ViewModel.RadarInstellingen.Update("OverzichtLegenda");
         }
 

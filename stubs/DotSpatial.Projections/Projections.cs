@@ -55,23 +55,11 @@ namespace DotSpatial.Projections
             b = Getal("b", Naam == "bessel" ? 6356078.962818189 : 6356752.314245179);
         }
 
-        internal void NaarLonLat(double[] xy, int index)
-        {
-            if (IsLatLon)
-            {
-                return;
-            }
-            if (Projectie == "stere")
-            {
-                PolairStereografischInvers(xy, index);
-                return;
-            }
-            var Punt = ProjNet().MathTransform.Transform(new[] { xy[index * 2], xy[index * 2 + 1] });
-            xy[index * 2] = Punt[0];
-            xy[index * 2 + 1] = Punt[1];
-        }
+        internal void NaarLonLat(double[] xy, int index) => Omzetten(xy, index, true);
 
-        internal void VanLonLat(double[] xy, int index)
+        internal void VanLonLat(double[] xy, int index) => Omzetten(xy, index, false);
+
+        private void Omzetten(double[] xy, int index, bool naarLonLat)
         {
             if (IsLatLon)
             {
@@ -79,21 +67,28 @@ namespace DotSpatial.Projections
             }
             if (Projectie == "stere")
             {
-                PolairStereografisch(xy, index);
+                if (naarLonLat)
+                {
+                    PolairStereografischInvers(xy, index);
+                }
+                else
+                {
+                    PolairStereografisch(xy, index);
+                }
                 return;
             }
             ProjNet();
-            var Punt = VanWgs84.MathTransform.Transform(new[] { xy[index * 2], xy[index * 2 + 1] });
+            var Punt = (naarLonLat ? NaarWgs84 : VanWgs84).MathTransform.Transform(new[] { xy[index * 2], xy[index * 2 + 1] });
             xy[index * 2] = Punt[0];
             xy[index * 2 + 1] = Punt[1];
         }
 
         // The oblique stereographic system with its datum shift, as ProjNET builds it from the parameters.
-        private ICoordinateTransformation ProjNet()
+        private void ProjNet()
         {
             if (NaarWgs84 != null)
             {
-                return NaarWgs84;
+                return;
             }
             Ellipsoide(out var a, out var b);
             var Fabriek = new CoordinateSystemFactory();
@@ -119,7 +114,6 @@ namespace DotSpatial.Projections
             var Transformaties = new CoordinateTransformationFactory();
             NaarWgs84 = Transformaties.CreateFromCoordinateSystems(Systeem, GeographicCoordinateSystem.WGS84);
             VanWgs84 = Transformaties.CreateFromCoordinateSystems(GeographicCoordinateSystem.WGS84, Systeem);
-            return NaarWgs84;
         }
 
         // Polar stereographic on the ellipsoid, with the scale true at +lat_ts (north pole aspect).

@@ -1,7 +1,8 @@
 // Stand-in for the Bing Maps WPF control (Microsoft.Maps.MapControl.WPF): a plain map with no tiles,
 // no network and no credentials. It projects locations to its own pixels (Web Mercator from Center
 // and ZoomLevel over its actual size), draws the polygons, polylines and elements of its layers
-// there, pans with the mouse and zooms with the wheel or a double click, and raises ViewChangeEnd.
+// there, pans with the mouse and zooms with the wheel or a double click, and raises ViewChangeEnd
+// once it is loaded.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -69,6 +70,7 @@ namespace Microsoft.Maps.MapControl.WPF
             AddVisualChild(Inhoud);
             AddLogicalChild(Inhoud);
             SizeChanged += (Sender, E) => Vernieuwen();
+            Loaded += (Sender, E) => Vernieuwen();
         }
 
         public event EventHandler<MapEventArgs> ViewChangeEnd;
@@ -138,7 +140,8 @@ namespace Microsoft.Maps.MapControl.WPF
             {
                 Laag.Vernieuwen();
             }
-            if (klaar)
+            // As with the real control, the view is reported only once the map is shown.
+            if (klaar && IsLoaded)
             {
                 ViewChangeEnd?.Invoke(this, new MapEventArgs());
             }
