@@ -353,6 +353,8 @@ namespace ValneMex
             return await window.ShowProgressAsync(title, message, false, window.MetroDialogOptions);
         }
 
+        private MapPolyline SelectieOmtrek;
+
         /// <summary>
         /// The selected cell of the search grid, stored row by row as in RadarOpslaan, or null
         /// when no search has filled it.
@@ -398,7 +400,10 @@ namespace ValneMex
                 Reproject.ReprojectPoints(Punt, new double[1], Van, KnownCoordinateSystems.Geographic.World.WGS1984, 0, 1);
                 Hoeken.Add(new Location { Longitude = Punt[0], Latitude = Punt[1] });
             }
-            RadarZoekLaag.Children.Add(new MapPolyline { Locations = Hoeken, Stroke = Brushes.Red, StrokeThickness = 2 });
+            // FilterAanpassen redraws without clearing the layer, so the previous outline goes first.
+            RadarZoekLaag.Children.Remove(SelectieOmtrek);
+            SelectieOmtrek = new MapPolyline { Locations = Hoeken, Stroke = Brushes.Red, StrokeThickness = 2 };
+            RadarZoekLaag.Children.Add(SelectieOmtrek);
 
             RadarNeerslagLabel.Content = (Vak.Neerslagen.Sum() / 10000).ToString("F") + " mm";
             VerloopTekenen(RadarVerloopCanvas, Reeksen(Vak)[ViewModel.RadarInstellingen.ZoekFilter], Stap => new object[] { ViewModel.RadarInstellingen.ZoekFilter, Stap, ViewModel.RadarInstellingen.Legenda }.Concat(Reeksen(Vak)).ToArray());
