@@ -40,7 +40,7 @@ namespace ValneMex
             Open = true;
             StartSessie = DateTime.Now;
             this.WelkomBericht.Inlines.Clear();
-            if (Gebruiker.Inactief.Equals(1))
+            if (Gebruiker != null && Gebruiker.Inactief.Equals(1))
             {
                 this.ViewModel.Instellingen.WelkomStatus = "INACTIEF";
                 Hyperlink hyperlink = new Hyperlink(new Run("info@helpdesk.example"));
@@ -48,7 +48,7 @@ namespace ValneMex
                 this.WelkomBericht.Inlines.Add(new Run("neem contact op met "));
                 this.WelkomBericht.Inlines.Add(hyperlink);
             }
-            else if (Gebruiker.AccountNiveau.Equals(-1))
+            else if (Gebruiker != null && Gebruiker.AccountNiveau.Equals(-1))
             {
                 this.ViewModel.Instellingen.WelkomStatus = "GEBLOKKEERD";
                 Hyperlink hyperlink = new Hyperlink(new Run("info@helpdesk.example"));
