@@ -52,6 +52,8 @@ namespace ValneMex
                 };
                 BedekkingFactorWindow.Show();
                 RegenmeterTekenen();
+                RegenmeterExportKnop.IsEnabled = true;
+                RegenmeterOpslaanKnop.IsEnabled = true;
                 await ShowMessage("IMPORTEREN", "Regenmeter geimporteerd vanuit Excel.");
             }
         }

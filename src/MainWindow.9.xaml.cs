@@ -678,7 +678,7 @@ namespace ValneMex
                     metingen.AddHeader("Authorization", "Bearer " + ViewModel.NetatmoAuth.access_token);
                     metingen.AddParameter("device_id", (string)Station["_id"]);
                     metingen.AddParameter("module_id", Module.Name);
-                    metingen.AddParameter("scale", "5min");
+                    metingen.AddParameter("scale", "max");
                     metingen.AddParameter("type", "rain");
                     metingen.AddParameter("date_begin", Begin);
                     metingen.AddParameter("date_end", Einde);

@@ -593,8 +593,8 @@ namespace ValneMex
         }
 
         /// <summary>
-        /// Makes a legend the current one of its category. The legend in use on the radar follows,
-        /// by the same rule as FilterAanpassen.
+        /// Makes a legend the current one of its category. The legend in use on the radar follows
+        /// through the handler set in the constructor.
         /// </summary>
         private void HuidigeLegendaZetten(string Categorie, Legenda Legenda)
         {
@@ -610,7 +610,6 @@ namespace ValneMex
             {
                 this.ViewModel.RadarInstellingen.CumulatiefLegenda = Legenda;
             }
-            this.ViewModel.RadarInstellingen.Legenda = this.ViewModel.RadarInstellingen.ZoekFilter > 2 ? this.ViewModel.RadarInstellingen.CumulatiefLegenda : this.ViewModel.RadarInstellingen.TijdverloopLegenda;
         }
 
         /// <summary>
@@ -637,12 +636,13 @@ namespace ValneMex
 
         /// <summary>
         /// A threshold or colour of the overview legend was edited: the map recolours, and the
-        /// legend is written when the Legenda page is left. The first values the bindings give
-        /// the editors, before the page is shown, are no edit.
+        /// legend is written when the Legenda page is left. Only a change in the editor that has
+        /// the focus is an edit; the values the bindings give the editors, at the start or when
+        /// another legend is chosen, are not.
         /// </summary>
         private void OverzichtLegendaAanpassen(object sender, RoutedEventArgs e)
         {
-            OverzichtLegendaGewijzigd = OverzichtLegendaGewijzigd || (sender as FrameworkElement).IsLoaded;
+            OverzichtLegendaGewijzigd = OverzichtLegendaGewijzigd || (sender as UIElement).IsKeyboardFocusWithin;
             this.ViewModel.RadarInstellingen.Update("OverzichtLegenda");
         }
 

@@ -84,6 +84,15 @@ namespace ValneMex
             ViewModel.RadarInstellingen.CumulatiefLegenda = ViewModel.CumulatiefLegendas[0];
             ViewModel.RadarInstellingen.Legenda = ViewModel.RadarInstellingen.TijdverloopLegenda;
             ViewModel.RadarInstellingen.BedekkingLegenda = ViewModel.BedekkingLegendas[0];
+            // A time-course or cumulative legend chosen on the Legenda page is used on the maps by
+            // the rule of FilterAanpassen.
+            ViewModel.RadarInstellingen.PropertyChanged += (Sender, Parameter) =>
+            {
+                if (Parameter.PropertyName == "TijdverloopLegenda" || Parameter.PropertyName == "CumulatiefLegenda")
+                {
+                    ViewModel.RadarInstellingen.Legenda = ViewModel.RadarInstellingen.ZoekFilter > 2 ? ViewModel.RadarInstellingen.CumulatiefLegenda : ViewModel.RadarInstellingen.TijdverloopLegenda;
+                }
+            };
             string ProcessorID = string.Empty;
             try
             {

@@ -23,7 +23,7 @@ namespace DotSpatial.Projections
             Parameters["proj"] = "longlat";
         }
 
-        public bool IsLatLon => Projectie == "longlat" || Projectie == "latlong";
+        private bool IsLatLon => Projectie == "longlat" || Projectie == "latlong";
 
         private string Projectie => Parameters["proj"];
 

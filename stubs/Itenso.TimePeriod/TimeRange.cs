@@ -4,18 +4,7 @@ using System;
 
 namespace Itenso.TimePeriod
 {
-    public interface ITimePeriod
-    {
-        DateTime Start { get; }
-        DateTime End { get; }
-        TimeSpan Duration { get; }
-    }
-
-    public interface ITimeRange : ITimePeriod
-    {
-    }
-
-    public class TimeRange : ITimeRange
+    public class TimeRange
     {
         public TimeRange(DateTime start, DateTime end) : this(start, end, false)
         {
@@ -25,19 +14,17 @@ namespace Itenso.TimePeriod
         {
             Start = start <= end ? start : end;
             End = start <= end ? end : start;
-            IsReadOnly = isReadOnly;
         }
 
         public DateTime Start { get; }
         public DateTime End { get; }
-        public bool IsReadOnly { get; }
         public TimeSpan Duration => End - Start;
 
         // Ranges that only touch at one moment do not overlap.
-        public bool OverlapsWith(ITimePeriod test) => Start < test.End && test.Start < End;
+        public bool OverlapsWith(TimeRange test) => Start < test.End && test.Start < End;
 
         // The common part of both ranges, or null where they do not overlap.
-        public ITimeRange GetIntersection(ITimePeriod period)
+        public TimeRange GetIntersection(TimeRange period)
         {
             if (!OverlapsWith(period))
             {

@@ -15,23 +15,16 @@ namespace MahApps.Metro
 
     public class AppTheme
     {
-        public string Name { get; set; }
-        public ResourceDictionary Resources { get; set; }
     }
 
     public static class ThemeManager
     {
         private static readonly List<Accent> Accenten = new List<Accent>();
-        private static readonly AppTheme Licht = new AppTheme { Name = "BaseLight", Resources = new ResourceDictionary() };
+        private static readonly AppTheme Licht = new AppTheme();
 
-        public static bool AddAccent(string name, Uri resourceAddress)
+        public static void AddAccent(string name, Uri resourceAddress)
         {
-            if (GetAccent(name) != null)
-            {
-                return false;
-            }
             Accenten.Add(new Accent { Name = name, Resources = new ResourceDictionary { Source = resourceAddress } });
-            return true;
         }
 
         public static Accent GetAccent(string accentName) => Accenten.FirstOrDefault(Parameter => Parameter.Name == accentName);

@@ -107,14 +107,14 @@ namespace Microsoft.Maps.MapControl.WPF
         }
 
         // Pixel position of a location in this map's own coordinates.
-        public Point LocatieNaarPixel(Location location)
+        internal Point LocatieNaarPixel(Location location)
         {
             var Punt = Wereldpixel(location, ZoomLevel);
             var Midden = Wereldpixel(Center, ZoomLevel);
             return new Point(Punt.X - Midden.X + ActualWidth / 2, Punt.Y - Midden.Y + ActualHeight / 2);
         }
 
-        public Location PixelNaarLocatie(Point pixel)
+        private Location PixelNaarLocatie(Point pixel)
         {
             var Midden = Wereldpixel(Center, ZoomLevel);
             return WereldpixelNaarLocatie(new Point(pixel.X - ActualWidth / 2 + Midden.X, pixel.Y - ActualHeight / 2 + Midden.Y), ZoomLevel);
@@ -197,10 +197,16 @@ namespace Microsoft.Maps.MapControl.WPF
             ZoomLevel += e.Delta > 0 ? 1 : -1;
         }
 
-        protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
+        // Zooms on a double click that the program has not handled: it locks a map by handling
+        // PreviewMouseDoubleClick.
+        protected override void OnPreviewMouseDoubleClick(MouseButtonEventArgs e)
         {
-            _center = PixelNaarLocatie(e.GetPosition(this));
-            ZoomLevel += 1;
+            base.OnPreviewMouseDoubleClick(e);
+            if (!e.Handled)
+            {
+                _center = PixelNaarLocatie(e.GetPosition(this));
+                ZoomLevel += 1;
+            }
         }
     }
 

@@ -13,9 +13,7 @@ namespace Microsoft.Office.Interop.Excel
 {
     public enum XlSaveAsAccessMode
     {
-        xlNoChange = 1,
-        xlShared = 2,
-        xlExclusive = 3
+        xlNoChange = 1
     }
 
     public class Application
@@ -98,10 +96,6 @@ namespace Microsoft.Office.Interop.Excel
         // Closing without saving, as with DisplayAlerts off.
         public void Close(object SaveChanges = null, object Filename = null, object RouteWorkbook = null)
         {
-            if (SaveChanges is bool Opslaan && Opslaan)
-            {
-                SaveAs(Filename);
-            }
             Boek.Dispose();
         }
     }
@@ -120,15 +114,10 @@ namespace Microsoft.Office.Interop.Excel
         // By position (from 1) or by name.
         public dynamic this[object Index] => new Worksheet(Index is string Naam ? Boek.Worksheet(Naam) : Boek.Worksheet(Convert.ToInt32(Index)));
 
-        public dynamic Add(object Before = null, object After = null, object Count = null, object Type = null)
+        // A new sheet after the given one.
+        public dynamic Add(object After = null)
         {
-            var Positie = After is Worksheet Na ? Na.Blad.Position + 1 : Before is Worksheet Voor ? Voor.Blad.Position : 1;
-            var Naam = "Sheet" + (Boek.Worksheets.Count + 1);
-            while (Boek.Worksheets.Contains(Naam))
-            {
-                Naam += "_";
-            }
-            return new Worksheet(Boek.Worksheets.Add(Naam, Positie));
+            return new Worksheet(Boek.Worksheets.Add("Sheet" + (Boek.Worksheets.Count + 1), ((Worksheet)After).Blad.Position + 1));
         }
     }
 
@@ -143,11 +132,10 @@ namespace Microsoft.Office.Interop.Excel
 
         public string Name
         {
-            get => Blad.Name;
             set => Blad.Name = value;
         }
 
-        public Range Cells => new Range(Blad, 1, 1, XLHelper.MaxRowNumber, XLHelper.MaxColumnNumber, false);
+        public Range Cells => new Range(Blad, 1, 1, XLHelper.MaxRowNumber, XLHelper.MaxColumnNumber);
 
         public Range UsedRange
         {
@@ -155,8 +143,8 @@ namespace Microsoft.Office.Interop.Excel
             {
                 var Gebruikt = Blad.RangeUsed();
                 return Gebruikt == null
-                    ? new Range(Blad, 1, 1, 1, 1, false)
-                    : new Range(Blad, Gebruikt.FirstRow().RowNumber(), Gebruikt.FirstColumn().ColumnNumber(), Gebruikt.LastRow().RowNumber(), Gebruikt.LastColumn().ColumnNumber(), false);
+                    ? new Range(Blad, 1, 1, 1, 1)
+                    : new Range(Blad, Gebruikt.FirstRow().RowNumber(), Gebruikt.FirstColumn().ColumnNumber(), Gebruikt.LastRow().RowNumber(), Gebruikt.LastColumn().ColumnNumber());
             }
         }
 
@@ -166,26 +154,25 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
-    // A block of cells from (rij1, kolom1) to (rij2, kolom2); as Rows it counts and enumerates rows.
+    // A block of cells from (rij1, kolom1) to (rij2, kolom2); the program counts and enumerates
+    // only its Rows, so Count and the enumeration go by row.
     public class Range : IEnumerable
     {
         private readonly IXLWorksheet Blad;
         private readonly int Rij1, Kolom1, Rij2, Kolom2;
-        private readonly bool AlsRijen;
 
-        internal Range(IXLWorksheet blad, int rij1, int kolom1, int rij2, int kolom2, bool alsRijen)
+        internal Range(IXLWorksheet blad, int rij1, int kolom1, int rij2, int kolom2)
         {
             Blad = blad;
             Rij1 = rij1;
             Kolom1 = kolom1;
             Rij2 = rij2;
             Kolom2 = kolom2;
-            AlsRijen = alsRijen;
         }
 
-        public Range Rows => new Range(Blad, Rij1, Kolom1, Rij2, Kolom2, true);
-        public Range Cells => new Range(Blad, Rij1, Kolom1, Rij2, Kolom2, false);
-        public int Count => AlsRijen ? Rij2 - Rij1 + 1 : (Rij2 - Rij1 + 1) * (Kolom2 - Kolom1 + 1);
+        public Range Rows => this;
+        public Range Cells => this;
+        public int Count => Rij2 - Rij1 + 1;
 
         // The cell at a position counted from 1 within this block; setting it sets the cell's value.
         public dynamic this[object RowIndex, object ColumnIndex]
@@ -198,7 +185,7 @@ namespace Microsoft.Office.Interop.Excel
         {
             var Rij = Rij1 + Convert.ToInt32(rij) - 1;
             var Kolom = Kolom1 + Convert.ToInt32(kolom) - 1;
-            return new Range(Blad, Rij, Kolom, Rij, Kolom, false);
+            return new Range(Blad, Rij, Kolom, Rij, Kolom);
         }
 
         private IXLCell Eerste => Blad.Cell(Rij1, Kolom1);
@@ -219,20 +206,17 @@ namespace Microsoft.Office.Interop.Excel
                     default: return Waarde.ToString();
                 }
             }
-            set => Eerste.Value = value is Range Andere ? XLCellValue.FromObject(Andere.Value2) : XLCellValue.FromObject(value);
+            set => Eerste.Value = XLCellValue.FromObject(value);
         }
 
         public string NumberFormat
         {
-            get => Eerste.Style.NumberFormat.Format;
             set => Blad.Range(Rij1, Kolom1, Rij2, Kolom2).Style.NumberFormat.Format = value;
         }
 
         public IEnumerator GetEnumerator()
         {
-            return AlsRijen
-                ? Enumerable.Range(Rij1, Rij2 - Rij1 + 1).Select(Rij => new Range(Blad, Rij, Kolom1, Rij, Kolom2, false)).GetEnumerator()
-                : Enumerable.Range(Rij1, Rij2 - Rij1 + 1).SelectMany(Rij => Enumerable.Range(Kolom1, Kolom2 - Kolom1 + 1).Select(Kolom => new Range(Blad, Rij, Kolom, Rij, Kolom, false))).GetEnumerator();
+            return Enumerable.Range(Rij1, Rij2 - Rij1 + 1).Select(Rij => new Range(Blad, Rij, Kolom1, Rij, Kolom2)).GetEnumerator();
         }
     }
 }
