@@ -621,7 +621,6 @@ namespace ValneMex
                 this.Sheet.Cells[4 + Stap, 2] = System.TimeZoneInfo.ConvertTimeFromUtc(this.ViewModel.RadarInstellingen.DatumBegin.AddMinutes(5 * Stap), Tzi).ToString("yyyy/MM/dd HH:mm:ss");
                 this.Sheet.Cells[4 + Stap, 3] = (Reeks[Stap] / 10000).ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
-            this.Sheet = null;
             this.Werkboek.SaveAs(System.IO.Path.Combine(RadarMap, Naam + " " + this.ViewModel.RadarInstellingen.DatumBegin.ToString("yyyyMMdd") + "-" + this.ViewModel.RadarInstellingen.DatumEind.ToString("yyyyMMdd") + ".xlsx"));
             this.ExcelVrijgeven();
         }
