@@ -148,19 +148,12 @@ namespace ValneMex
                 Document.AppendLine(TijdRij);
                 Document.AppendLine(DatumRij);
                 //De eerste maand downloaden
-                try
+                using (WebClient client = new WebClient())
                 {
-                    using (WebClient client = new WebClient())
-                    {
-                        // One space-separated file per cell per month, with year and month
-                        // unpadded (month 3 gives "/3/"). Any download failure yields an empty
-                        // month.
-                        Inhoud = client.DownloadString("http://neerslagdata.example/radar25/" + DatumBegin.Year + "/" + DatumBegin.Month + "/" + BestandsNaam + ".txt");
-                    }
-                }
-                catch
-                {
-                    Inhoud = string.Empty;
+                    // One space-separated file per cell per month, with year and month
+                    // unpadded (month 3 gives "/3/"). A download failure ends the export with
+                    // an error.
+                    Inhoud = client.DownloadString("http://neerslagdata.example/radar25/" + DatumBegin.Year + "/" + DatumBegin.Month + "/" + BestandsNaam + ".txt");
                 }
                 string[] Bladen = Inhoud.Split(splitter, StringSplitOptions.RemoveEmptyEntries);
                 // Reading starts on the first of the begin month so that Index lines up with the
@@ -179,16 +172,9 @@ namespace ValneMex
                     // loaded and Index restarts at 0.
                     if (Datum.AddMinutes(-5).Month.Equals(Datum.Month) == false)
                     {
-                        try
+                        using (WebClient client = new WebClient())
                         {
-                            using (WebClient client = new WebClient())
-                            {
-                                Inhoud = client.DownloadString("http://neerslagdata.example/radar25/" + Datum.Year + "/" + Datum.Month + "/" + BestandsNaam + ".txt");
-                            }
-                        }
-                        catch
-                        {
-                            Inhoud = string.Empty;
+                            Inhoud = client.DownloadString("http://neerslagdata.example/radar25/" + Datum.Year + "/" + Datum.Month + "/" + BestandsNaam + ".txt");
                         }
                         Bladen = Inhoud.Split(splitter, StringSplitOptions.RemoveEmptyEntries);
                         Index = 0;

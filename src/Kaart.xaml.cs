@@ -50,8 +50,12 @@ namespace ValneMex
                     {
                         string Lijn = RadarDatabaseBestandsinhoud.ReadLine();
                         // The expected line layout is date;x;y;rainfall. A line with fewer than
-                        // four fields throws an IndexOutOfRangeException.
+                        // four fields, such as a blank line, is skipped.
                         string[] Velden = Lijn.Split(';');
+                        if (Velden.Length < 4)
+                        {
+                            continue;
+                        }
                         double Neerslag = 0;
                         // A decimal comma is turned into a dot first, so "1,5" parses as 1.5. If
                         // parsing fails, the rainfall stays 0.

@@ -44,9 +44,9 @@ namespace ValneMex
             {
                 for (int x = (int)Math.Floor(xycoords[0]) - (raster - 1) / 2; x <= Math.Floor(xycoords[0]) + (raster - 1) / 2; x++)
                 {
-                    // Progress is the share of cells done, k / raster². For 25 cells the fourth
-                    // cell reports 3/25 = 0.12.
-                    VoortgangsDialoog.SetProgress((double)k / (raster * raster));
+                    // Progress is the share of cells done, k / cells. For 25 cells the fourth
+                    // cell reports 3/25 = 0.12; an even size visits the cells of the odd size below.
+                    VoortgangsDialoog.SetProgress((double)k / Math.Pow((raster - 1) / 2 * 2 + 1, 2));
                     List<double> neerslagen = new List<double>();
                     List<double> n10 = new List<double>();
                     List<double> n60 = new List<double>();
@@ -326,6 +326,11 @@ namespace ValneMex
                         this.ViewModel.RadarInstellingen.RadarVakken.Add(new RadarVak());
                     }
                     catch (System.IO.FileNotFoundException)
+                    {
+                        this.ViewModel.RadarInstellingen.RadarVakken.Add(new RadarVak());
+                    }
+                    // A month file with fewer values than the period asks for.
+                    catch (IndexOutOfRangeException)
                     {
                         this.ViewModel.RadarInstellingen.RadarVakken.Add(new RadarVak());
                     }

@@ -21,6 +21,21 @@ namespace ValneMex
             Settings.Default.AantalTellingen++;
             var Cell = (DataGridCell)sender;
             Gemeente Gemeente = (Gemeente)Cell.DataContext;
+            // Unchecked because the switch-off below made room for another municipality: that
+            // call loads or filters, so this one must not start a second load.
+            if (!Gemeente.Actief && ViewModel.Gemeenten.Any(Parameter => Parameter.Actief))
+            {
+                return;
+            }
+            // At most one municipality stays active. Every other active one, matched by
+            // Omschrijving, is switched off before the load or filter below.
+            if (Gemeente.Actief)
+            {
+                foreach (Gemeente collectie in ViewModel.Gemeenten.Where(Parameter => (!Parameter.Omschrijving.Equals(Gemeente.Omschrijving)) && (Parameter.Actief)))
+                {
+                    collectie.Actief = false;
+                }
+            }
             // If any active municipality has no histogram drawn yet, the histograms are fully
             // reloaded. Otherwise the existing tables are only refiltered.
             if (ViewModel.Gemeenten.Where(Parameter => Parameter.Actief && !Parameter.Getekend).Count() > 0)
@@ -30,15 +45,6 @@ namespace ValneMex
             else
             {
                 HistogramTabellenFilteren();
-            }
-            // At most one municipality stays active. Every other active one, matched by
-            // Omschrijving, is switched off after the load or filter above.
-            if (Gemeente.Actief)
-            {
-                foreach (Gemeente collectie in ViewModel.Gemeenten.Where(Parameter => (!Parameter.Omschrijving.Equals(Gemeente.Omschrijving)) && (Parameter.Actief)))
-                {
-                    collectie.Actief = false;
-                }
             }
             // With no municipality active, the map falls back to the whole-country view and the
             // headers lose the municipality name.

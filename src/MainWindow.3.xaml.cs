@@ -190,7 +190,7 @@ namespace ValneMex
         {
             // The checks run in this order and each one returns after its message. No settings or
             // map state are changed unless all three pass.
-            if (ViewModel.RadarInstellingen.DatumEind < ViewModel.DatumBegin)
+            if (ViewModel.RadarInstellingen.DatumBegin < ViewModel.DatumBegin)
             {
                 await ShowMessage("RADARGEGEVENS INLEZEN", "Radargegevens zijn beschikbaar vanaf 1 januari 2008.");
                 return;

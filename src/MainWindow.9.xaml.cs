@@ -231,12 +231,13 @@ namespace ValneMex
                         RadarGebeurtenis RadarGebeurtenis = new RadarGebeurtenis();
 
                         XmlDocument NIODocument = new XmlDocument();
-                        NIODocument.Load(RadarPath);
 
-                        // Files without a radar element or one of its attributes throw here and
-                        // are skipped, so one bad file does not stop the rest from loading.
+                        // Malformed files and files without a radar element or one of its
+                        // attributes throw here and are skipped, so one bad file does not stop the
+                        // rest from loading.
                         try
                         {
+                            NIODocument.Load(RadarPath);
                             var RadarXml = NIODocument.SelectSingleNode("//radar");
 
                             RadarGebeurtenis.Breedtegraad = RadarXml.Attributes["breedtegraad"].Value;

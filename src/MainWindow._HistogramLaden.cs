@@ -84,8 +84,8 @@ namespace ValneMex
                                 double.TryParse(Spl[1], NumberStyles.Any, CultureInfo.InvariantCulture, out X);
                                 double.TryParse(Spl[2], NumberStyles.Any, CultureInfo.InvariantCulture, out Y);
                                 // A cell is found only when X and Y are exactly equal as doubles.
-                                // When no cell matches, Vak is null, and the grouping below reads
-                                // Vak.Gemeente, Vak.CBS and Vak.Bebouwd.
+                                // When no cell matches, Vak is null and the line is skipped, since
+                                // the grouping below reads Vak.Gemeente, Vak.CBS and Vak.Bebouwd.
                                 RadarVak Vak = Gemeente.RadarVakken.Where(Parameter => Parameter.X.Equals(X) && Parameter.Y.Equals(Y)).FirstOrDefault();
                                 HistogramGebeurtenis Gebeurtenis = new HistogramGebeurtenis()
                                 {
@@ -97,7 +97,7 @@ namespace ValneMex
                                 // an entry already in the list are not added a second time. This
                                 // list already holds the entries of municipalities that were
                                 // loaded earlier.
-                                if (!Histogram.HistogramOverzicht.Contains(Gebeurtenis))
+                                if (Vak != null && !Histogram.HistogramOverzicht.Contains(Gebeurtenis))
                                 {
                                     Histogram.HistogramOverzicht.Add(Gebeurtenis);
                                 }

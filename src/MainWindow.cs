@@ -344,7 +344,7 @@ namespace ValneMex
         /// </summary>
         private void GemeentenLaden()
         {
-            using (StreamReader sr = new StreamReader("radarvakken.txt"))
+            using (StreamReader sr = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "radarvakken.txt")))
             {
                 ProjectionInfo pStereographic = new ProjectionInfo();
                 pStereographic = KnownCoordinateSystems.Geographic.World.WGS1984;

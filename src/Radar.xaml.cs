@@ -528,9 +528,8 @@ namespace ValneMex
                                 // always '.' whatever the user's locale. A chunk that fails to
                                 // parse leaves NeerslagCyklus at 0 and counts as one dry step. If
                                 // the file has fewer chunks than steps up to DatumEind, indexing
-                                // throws IndexOutOfRangeException. The WebException handler does
-                                // not catch that, so BackgroundWorker ends DoWork and hands it to
-                                // RunWorkerCompleted.
+                                // throws IndexOutOfRangeException, and the cell is dropped like a
+                                // failed download.
                                 double.TryParse(BestandsChunks[t], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out NeerslagCyklus);
 
                                 // Negative means repeated data
@@ -749,6 +748,9 @@ namespace ValneMex
                             });
                         }
                         catch (WebException)
+                        {
+                        }
+                        catch (IndexOutOfRangeException)
                         {
                         }
 
