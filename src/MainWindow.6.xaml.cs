@@ -102,7 +102,7 @@ namespace ValneMex
                 TimeZoneInfo TimeZone = TimeZoneInfo.FindSystemTimeZoneById("W. Europe Standard Time");
                 // Rows whose date or amount does not parse, such as a header row, are skipped but
                 // still count towards progress.
-                if (DateTime.TryParseExact(Rij.Cells[1, 2].Value2.ToString(System.Globalization.CultureInfo.InvariantCulture), "yyyy/MM/dd HH:mm:ss", null, System.Globalization.DateTimeStyles.None, out Datum) &&
+                if (DateTime.TryParseExact(Rij.Cells[1, 2].Value2.ToString(System.Globalization.CultureInfo.InvariantCulture), "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out Datum) &&
                     double.TryParse(Rij.Cells[1, 3].Value2.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out Hoeveelheid))
                 {
                     ViewModel.RadarInstellingen.RegenmeterWaardenBron.Add(new RegenmeterWaarde

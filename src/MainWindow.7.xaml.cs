@@ -115,10 +115,9 @@ namespace ValneMex
                                 Datum = Datum.AddHours(Uur);
                                 Datum = Datum.AddMinutes(Minuut);
 
-                                // Only the row at index 0 sets the event date, so if that row is
-                                // dry or unparsed NieuweBui.Datum stays unset and the file name
-                                // built from it below fails.
-                                if (Rij.Equals(0))
+                                // The first stored row sets the event date, which also names the
+                                // file below.
+                                if (NieuweBui.Datum == null)
                                 {
                                     NieuweBui.Datum = Datum.ToString("yyyy/MM/dd HH:mm:ss");
                                 }
@@ -169,7 +168,7 @@ namespace ValneMex
 
                         // Cell values are converted with the invariant culture so the date format
                         // and decimal separator match the parse patterns.
-                        if (DateTime.TryParseExact(row.Cells[1, 2].Value2.ToString(CultureInfo.InvariantCulture), "yyyy/MM/dd HH:mm:ss", null, DateTimeStyles.None, out Datum) && double.TryParse(row.Cells[1, 3].Value2.ToString(CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out Neerslag))
+                        if (DateTime.TryParseExact(row.Cells[1, 2].Value2.ToString(CultureInfo.InvariantCulture), "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out Datum) && double.TryParse(row.Cells[1, 3].Value2.ToString(CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out Neerslag))
                         {
                             if (Neerslag > 0)
                             {

@@ -103,7 +103,7 @@ namespace ValneMex
             // Pixel size and DPI grow by the same factor, so the layout keeps its size at a higher
             // resolution. For example, an 800x600 window at factor 2 gives 1600x1200 pixels at 192
             // dpi.
-            System.Windows.Media.Imaging.RenderTargetBitmap RenderBitmap = new System.Windows.Media.Imaging.RenderTargetBitmap((int)this.Width * Factor, (int)this.Height * Factor, 96 * Factor, 96 * Factor, System.Windows.Media.PixelFormats.Pbgra32);
+            System.Windows.Media.Imaging.RenderTargetBitmap RenderBitmap = new System.Windows.Media.Imaging.RenderTargetBitmap((int)this.ActualWidth * Factor, (int)this.ActualHeight * Factor, 96 * Factor, 96 * Factor, System.Windows.Media.PixelFormats.Pbgra32);
 
             RenderBitmap.Render(this);
             System.Windows.Media.Imaging.PngBitmapEncoder Enc = new System.Windows.Media.Imaging.PngBitmapEncoder();
@@ -237,8 +237,8 @@ namespace ValneMex
                     Achtergrondtaak.WorkerReportsProgress = false;
                     Achtergrondtaak.DoWork += delegate
                     {
-                        // Only Excel extensions do work here. A CSV file leaves the worker empty,
-                        // and only the completion message follows.
+                        // Excel extensions are first copied into a workbook of their own; then
+                        // ImporteerBui imports the chosen file, Excel or CSV, as a shower.
                         if (System.IO.Path.GetExtension(RegenmeterBestand.FileName).Equals(".xlsx") || System.IO.Path.GetExtension(RegenmeterBestand.FileName).Equals(".xls"))
                         {
                             //Excel.
@@ -284,10 +284,10 @@ namespace ValneMex
                                         else
                                         {
                                             double Neerslag;
-                                            // The dot is turned into a comma before parsing with
-                                            // the current culture. A field that does not parse
-                                            // adds 0 to the total.
-                                            double.TryParse(Veld.Replace(".", ","), out Neerslag);
+                                            // The field has a decimal dot and is parsed with the
+                                            // invariant culture. A field that does not parse adds
+                                            // 0 to the total.
+                                            double.TryParse(Veld, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out Neerslag);
 
                                             DateTime XmlDatumTijd;
                                             // The first field, with its quotes removed, must match
@@ -335,9 +335,9 @@ namespace ValneMex
                             }
 
                             this.Sheet = null;
+                            this.Werkboek.Save();
                             try
                             {
-                                this.Werkboek.Save();
                                 this.Werkboek.Close();
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(this.Werkboek);
                                 this.Werkboek = null;
@@ -359,6 +359,7 @@ namespace ValneMex
                             GC.Collect();
                             GC.WaitForPendingFinalizers();
                         }
+                        this.ImporteerBui(RegenmeterBestand.FileName, NetatmoGemeente);
                     };
                     // The completion handler runs on the UI thread. It also cleans up Excel again
                     // if the worker threw.
@@ -438,9 +439,9 @@ namespace ValneMex
                         Bui Item = new Bui();
                         //Rapport inlezen.
                         System.Xml.XmlDocument Document = new System.Xml.XmlDocument();
-                        Document.Load(Bestand);
                         try
                         {
+                            Document.Load(Bestand);
                             System.Xml.XmlNode BuiNode = Document.SelectSingleNode("//bui");
                             System.Xml.XmlNodeList WaardeListNode = Document.SelectNodes("//bui//neerslag");
 
@@ -618,7 +619,7 @@ namespace ValneMex
             for (int Stap = 0; Stap < Reeks.Count; Stap++)
             {
                 // Step k starts 5k minutes after DatumBegin, as in the radar files.
-                this.Sheet.Cells[4 + Stap, 2] = System.TimeZoneInfo.ConvertTimeFromUtc(this.ViewModel.RadarInstellingen.DatumBegin.AddMinutes(5 * Stap), Tzi).ToString("yyyy/MM/dd HH:mm:ss");
+                this.Sheet.Cells[4 + Stap, 2] = System.TimeZoneInfo.ConvertTimeFromUtc(this.ViewModel.RadarInstellingen.DatumBegin.AddMinutes(5 * Stap), Tzi).ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                 this.Sheet.Cells[4 + Stap, 3] = (Reeks[Stap] / 10000).ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
             this.Werkboek.SaveAs(System.IO.Path.Combine(RadarMap, Naam + " " + this.ViewModel.RadarInstellingen.DatumBegin.ToString("yyyyMMdd") + "-" + this.ViewModel.RadarInstellingen.DatumEind.ToString("yyyyMMdd") + ".xlsx"));
@@ -707,17 +708,18 @@ namespace ValneMex
             {
                 // Stored dates are treated as UTC and shown in W. Europe time. For example, 12:00
                 // UTC in summer becomes 14:00.
-                this.Sheet.Cells[4 + this.ViewModel.RadarInstellingen.RegenmeterWaarden.IndexOf(Waarde), 2] = System.TimeZoneInfo.ConvertTimeFromUtc(Waarde.Datum, Tzi).ToString("yyyy/MM/dd HH:mm:ss");
+                this.Sheet.Cells[4 + this.ViewModel.RadarInstellingen.RegenmeterWaarden.IndexOf(Waarde), 2] = System.TimeZoneInfo.ConvertTimeFromUtc(Waarde.Datum, Tzi).ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                 // Uses the same scaling as the event list: a stored 12500 is written as 1.25,
                 // always with a dot.
                 this.Sheet.Cells[4 + this.ViewModel.RadarInstellingen.RegenmeterWaarden.IndexOf(Waarde), 3] = (Waarde.Neerslag / 10000).ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
             this.Sheet = null;
 
+            // SaveAs writes to the path built above, and the folder for it was created first. A
+            // failure reaches the completion handler, which reports it.
+            this.Werkboek.SaveAs(Bestand);
             try
             {
-                // SaveAs writes to the path built above, and the folder for it was created first.
-                this.Werkboek.SaveAs(Bestand);
                 this.Werkboek.Close();
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(this.Werkboek);
                 this.Werkboek = null;

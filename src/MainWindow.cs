@@ -197,11 +197,12 @@ namespace ValneMex
             // per year and month. Without that file it stays 0 and reading starts at the first
             // value.
             int Delen = 0;
-            if (File.Exists(Pad.Replace(".r", ".i")))
+            string IndexPad = Path.ChangeExtension(Pad, Path.GetExtension(Pad).Replace(".r", ".i"));
+            if (File.Exists(IndexPad))
             {
                 XmlDocument xml = new XmlDocument();
                 xml.XmlResolver = null;
-                xml.Load(Pad.Replace(".r", ".i"));
+                xml.Load(IndexPad);
                 // SelectSingleNode returns null when the requested year and month are absent, so
                 // InnerText then throws. The file must hold an entry for the month of DatumBegin.
                 int.TryParse(xml.SelectSingleNode("//Gegevens_neerslagreeks//Datapunten//Datum[@jaar='" + this.ViewModel.RadarInstellingen.DatumBegin.Year + "'][@maand='" + this.ViewModel.RadarInstellingen.DatumBegin.Month + "']").InnerText, out Delen);
